@@ -39,7 +39,7 @@ namespace RepositoryAccess
           sql = "SELECT table_name AS tablename, column_name AS columnname FROM user_tab_columns";
           break;
 
-        case EARepositoryType.JET:
+        case EARepositoryType.ACCESS2007:
           // We do not need to do anything for a Jet repository.
           if (log.IsInfoEnabled)
             log.Info("Exiting function");
@@ -79,7 +79,7 @@ namespace RepositoryAccess
       if (columnName == null)
         throw new ArgumentNullException("columnName");
       // Jet's column names are caseless.
-      if (RepositoryType == EARepositoryType.JET)
+      if (RepositoryType == EARepositoryType.ACCESS2007)
         return columnName;
       string escapeCharacter = "\"";
       // MySQL quotes with backticks; the other engines use double quotes.
@@ -102,7 +102,7 @@ namespace RepositoryAccess
     {
       // Jet uses IIF(...IS NULL...), e.g. column x and value 0 give IIF(x IS NULL,0,x); the other
       // engines give COALESCE(x,0).
-      if (RepositoryType == EARepositoryType.JET)
+      if (RepositoryType == EARepositoryType.ACCESS2007)
         return "IIF(" + columnName + " IS NULL," + value + "," + columnName + ")";
       else
         return "COALESCE(" + columnName + "," + value + ")";
@@ -120,7 +120,7 @@ namespace RepositoryAccess
         case EARepositoryType.ORACLE:
           return "LENGTH(" + argument + ")";
 
-        case EARepositoryType.JET:
+        case EARepositoryType.ACCESS2007:
         case EARepositoryType.SQLSVR:
           return "LEN(" + argument + ")";
 
