@@ -241,7 +241,7 @@ namespace RepositoryAccess
         public static int DatetimeToPosition(DateTime dt)
         {
             // Dates before the 30.12.1899 epoch would give a negative position.
-            if (dt.Year <= 1899 && dt.Month <= 12 && dt.Day < 30)
+            if (dt < new DateTime(1899, 12, 30))
                 throw new ArgumentException();
             TimeSpan delta = dt - new DateTime(1899, 12, 30);
             int days = (int)delta.TotalDays;

@@ -1,5 +1,5 @@
 using System;
-using RepositoryAccess;
+using System.Linq;
 
 namespace RepositoryAccess.Tests
 {
@@ -24,6 +24,29 @@ namespace RepositoryAccess.Tests
             EAOdbcRepository repository = new EAOdbcRepository();
             repository.OpenFile(ConnectionString);
             return repository;
+        }
+
+        /// <summary>
+        /// The EA stand-in opened on the sample repository, wrapped as the host's repository.
+        /// </summary>
+        internal static EAInteropRepository OpenInterop()
+        {
+            EA.Repository host = new EA.Repository();
+            host.OpenFile(ConnectionString);
+            return new EAInteropRepository(host);
+        }
+
+        internal static EARepository Open(string kind)
+        {
+            return kind == "odbc" ? (EARepository)OpenOdbc() : OpenInterop();
+        }
+
+        /// <summary>
+        /// The class Customer in the package Domain.
+        /// </summary>
+        internal static EAElement Customer(EARepository repository)
+        {
+            return repository.GetPackageByID(3).Elements.Single(e => e.Name == "Customer");
         }
     }
 }
