@@ -127,11 +127,14 @@ namespace RepositoryAccess
     {
       // Loads the connector's ends by joining on its GUID and restricting to the source or target
       // object; ordered by object_id, so source comes before target only when its id is lower.
-      return this.Repository.GetItems(typeof(EAConnectorEnd), this,
+      List<EAConnectorEnd> ends = this.Repository.GetItems(typeof(EAConnectorEnd), this,
           "WHERE " + DBTableName.t_connector.ToString() + ".ea_guid='" + this.GUID + "' AND (" +
           DBTableName.t_object.ToString() + ".object_id=" + this.SourceID + " OR " +
           DBTableName.t_object.ToString() + ".object_id=" + this.DestID + ")",
           "ORDER BY object_id", assertNonEmptyList: true).Cast<EAConnectorEnd>().ToList();
+      // A self-connector matches its one object row once; the target end reads that row too.
+      if (this.SourceID == this.DestID) { ends.Add(ends[0].AsSelfConnectorTarget()); }
+      return ends;
     }
 
     private List<EAConstraint> GetConstraints()

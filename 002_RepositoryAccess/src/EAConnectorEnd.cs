@@ -14,9 +14,9 @@ namespace RepositoryAccess
     {
       get
       {
-        // An end counts as the source when its element ID equals the connector's start_object_id;
-        // any other end, including a self-connector's second row, reads the target columns.
-        if (this.SourceID == this.ID) return this.SourceAggregation;
+        // An end counts as the source when its element ID equals the connector's start_object_id,
+        // except a self-connector's second end; any other end reads the target columns.
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceAggregation;
         return this.DestAggregation;
       }
     }
@@ -26,7 +26,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceAllowDuplicates;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceAllowDuplicates;
         return this.DestAllowDuplicates;
       }
     }
@@ -36,7 +36,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceDerived;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceDerived;
         return this.DestDerived;
       }
     }
@@ -46,7 +46,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceDerivedUnion;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceDerivedUnion;
         return this.DestDerivedUnion;
       }
     }
@@ -57,7 +57,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceNavigability;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceNavigability;
         return this.DestNavigability;
       }
     }
@@ -68,7 +68,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceOwned;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceOwned;
         return this.DestOwned;
       }
     }
@@ -78,7 +78,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceCardinality;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceCardinality;
         return this.DestCardinality;
       }
     }
@@ -88,7 +88,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceConstraint;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceConstraint;
         return this.DestConstraint;
       }
     }
@@ -98,7 +98,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceContainment;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceContainment;
         return this.DestContainment;
       }
     }
@@ -108,7 +108,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceIsChangeable;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceIsChangeable;
         return this.DestIsChangeable;
       }
     }
@@ -118,7 +118,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceIsNavigable;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceIsNavigable;
         return this.DestIsNavigable;
       }
     }
@@ -128,7 +128,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceOrdering;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceOrdering;
         return this.DestOrdering;
       }
     }
@@ -138,7 +138,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceQualifier;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceQualifier;
         return this.DestQualifier;
       }
     }
@@ -148,7 +148,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceRole;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceRole;
         return this.DestRole;
       }
     }
@@ -158,7 +158,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceRoleNote;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceRoleNote;
         return this.DestRoleNote;
       }
     }
@@ -168,7 +168,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceRoleType;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceRoleType;
         return this.DestRoleType;
       }
     }
@@ -178,7 +178,7 @@ namespace RepositoryAccess
     {
       get
       {
-        if (this.SourceID == this.ID) return this.SourceStereotype;
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) return this.SourceStereotype;
         return this.DestStereotype;
       }
     }
@@ -190,7 +190,7 @@ namespace RepositoryAccess
       get
       {
         string visibility;
-        if (this.SourceID == this.ID) { visibility = this.SourceVisibility; }
+        if (this.SourceID == this.ID && !this.IsSelfConnectorTarget) { visibility = this.SourceVisibility; }
         else { visibility = this.DestVisibility; }
         // An empty access value is reported as "Public"; a null value is returned unchanged.
         if (visibility == "") return "Public";
@@ -199,6 +199,19 @@ namespace RepositoryAccess
     }
 
 
+
+    /// <summary>
+    /// Set on the second end of a connector from an element to itself, whose one object row stands
+    /// for both ends.
+    /// </summary>
+    internal bool IsSelfConnectorTarget { get; private set; }
+
+    internal EAConnectorEnd AsSelfConnectorTarget()
+    {
+      EAConnectorEnd end = (EAConnectorEnd)this.MemberwiseClone();
+      end.IsSelfConnectorTarget = true;
+      return end;
+    }
 
     // Database values
 

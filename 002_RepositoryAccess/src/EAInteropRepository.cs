@@ -32,7 +32,7 @@ namespace RepositoryAccess
 
 		/// <summary>
 		/// Creates a new automation instance through its COM class ID and refuses libraries older
-		/// than build 1305.
+		/// than build 1305, exiting the instance first.
 		/// </summary>
 		public EAInteropRepository()
 		{
@@ -44,7 +44,10 @@ namespace RepositoryAccess
 			int minimumLibVersion = 1305;
 			if (LibraryVersion < minimumLibVersion)
 			{
-				throw new NotSupportedException("Currently installed version of Enterprise Architect is " + LibraryVersion.ToString() + "." + Environment.NewLine + "Please install version " + minimumLibVersion.ToString() + " or later.");
+				NotSupportedException e = new NotSupportedException("Currently installed version of Enterprise Architect is " + LibraryVersion.ToString() + "." + Environment.NewLine + "Please install version " + minimumLibVersion.ToString() + " or later.");
+				// The instance just created is exited, so the application does not keep running.
+				Repository.Exit();
+				throw e;
 			}
 		}
 
@@ -236,60 +239,66 @@ namespace RepositoryAccess
 		{
 			if (ExecuteSQLStatementStopwatch == null) { ExecuteSQLStatementStopwatch = new ProgramProfiling.ProfilerStopwatch(); }
 			this.ExecuteSQLStatementStopwatch.Start();
-			if (log.IsInfoEnabled) { log.Info("Entering function"); }
-			if (sqlStatement == null) { throw new ArgumentNullException("sqlStatement"); }
-			if (ConnectionString == "") { throw new InvalidOperationException("ConnectionString is empty."); }
-			if (log.IsInfoEnabled) { log.Info("sqlStatement=\"" + sqlStatement + "\"."); }
-			table = null;
-			XmlNodeList resultRows;
-			string result;
 			try
 			{
-				// The original error is only logged. Callers get a generic exception.
-				result = Repository.SQLQuery(sqlStatement);
-			}
-			catch (Exception e)
-			{
-				log.Error(e);
-				throw new Exception("Repository access error. Could not execute SQL statement.");
-			}
-			if (log.IsDebugEnabled) { log.Debug("result=\"" + result + "\"."); }
-			// The automation interface returns XML even when there are no rows, so an empty string
-			// is treated as a failure.
-			if (result == "")
-			{
-				log.Error("Repository access error. Result is an empty string.");
-				throw new Exception("Repository access error. Result is an empty string.");
-			}
-			// Transform the text-based table from "result" into a real DataTable.
-			XmlDocument doc = new XmlDocument();
-			doc.LoadXml(result);
-			// Column names are taken from the first row only, so every row is expected to have the
-			// same cells in the same order.
-			resultRows = doc.SelectNodes("/EADATA/Dataset_0/Data/Row");
-			table = new DataTable();
-			// Fill the data table only if there are rows in the result.
-			if (resultRows.Count > 0)
-			{
-				foreach (XmlNode n in resultRows[0].ChildNodes)
+				if (log.IsInfoEnabled) { log.Info("Entering function"); }
+				if (sqlStatement == null) { throw new ArgumentNullException("sqlStatement"); }
+				if (ConnectionString == "") { throw new InvalidOperationException("ConnectionString is empty."); }
+				if (log.IsInfoEnabled) { log.Info("sqlStatement=\"" + sqlStatement + "\"."); }
+				table = null;
+				XmlNodeList resultRows;
+				string result;
+				try
 				{
-					DataColumn c = table.Columns.Add(n.Name);
-					// Every column is stored as a non-null string, whatever the database type was.
-					c.DataType = typeof(string);
-					c.AllowDBNull = false;
+					// The original error is only logged. Callers get a generic exception.
+					result = Repository.SQLQuery(sqlStatement);
 				}
-				foreach (XmlNode resultRow in resultRows)
+				catch (Exception e)
 				{
-					System.Collections.Generic.List<string> dataRow = new System.Collections.Generic.List<string>(); ;
-					foreach (XmlNode resultRowCell in resultRow.ChildNodes)
+					log.Error(e);
+					throw new Exception("Repository access error. Could not execute SQL statement.");
+				}
+				if (log.IsDebugEnabled) { log.Debug("result=\"" + result + "\"."); }
+				// The automation interface returns XML even when there are no rows, so an empty string
+				// is treated as a failure.
+				if (result == "")
+				{
+					log.Error("Repository access error. Result is an empty string.");
+					throw new Exception("Repository access error. Result is an empty string.");
+				}
+				// Transform the text-based table from "result" into a real DataTable.
+				XmlDocument doc = new XmlDocument();
+				doc.LoadXml(result);
+				// Column names are taken from the first row only, so every row is expected to have the
+				// same cells in the same order.
+				resultRows = doc.SelectNodes("/EADATA/Dataset_0/Data/Row");
+				table = new DataTable();
+				// Fill the data table only if there are rows in the result.
+				if (resultRows.Count > 0)
+				{
+					foreach (XmlNode n in resultRows[0].ChildNodes)
 					{
-						string cellValue = resultRowCell.InnerText; // Do not call repository.GetFormatFromField() here; it destroys html tags.
-						dataRow.Add(cellValue);
+						DataColumn c = table.Columns.Add(n.Name);
+						// Every column is stored as a non-null string, whatever the database type was.
+						c.DataType = typeof(string);
+						c.AllowDBNull = false;
 					}
-					table.Rows.Add(dataRow.ToArray());
+					foreach (XmlNode resultRow in resultRows)
+					{
+						System.Collections.Generic.List<string> dataRow = new System.Collections.Generic.List<string>(); ;
+						foreach (XmlNode resultRowCell in resultRow.ChildNodes)
+						{
+							string cellValue = resultRowCell.InnerText; // Do not call repository.GetFormatFromField() here; it destroys html tags.
+							dataRow.Add(cellValue);
+						}
+						table.Rows.Add(dataRow.ToArray());
+					}
 				}
 			}
-			this.ExecuteSQLStatementStopwatch.Stop();
+			finally
+			{
+				this.ExecuteSQLStatementStopwatch.Stop();
+			}
 		}
 	}
 }

@@ -283,89 +283,95 @@ namespace RepositoryAccess
                 this.ExecuteSQLStatementStopwatch = new ProfilerStopwatch();
             }
             this.ExecuteSQLStatementStopwatch.Start();
-            if (log.IsInfoEnabled)
+            try
             {
-                log.Info("Entering function");
-            }
-            // check parameters
-            if (sqlStatement == null)
-            {
-                throw new ArgumentNullException("sqlStatement");
-            }
-            else
-            {
-                if (this.ConnectionString == "")
+                if (log.IsInfoEnabled)
                 {
-                    throw new InvalidOperationException("ConnectionString is empty.");
+                    log.Info("Entering function");
+                }
+                // check parameters
+                if (sqlStatement == null)
+                {
+                    throw new ArgumentNullException("sqlStatement");
                 }
                 else
                 {
-                    if (log.IsInfoEnabled)
+                    if (this.ConnectionString == "")
                     {
-                        log.Info("sqlStatement=\"" + sqlStatement + "\".");
+                        throw new InvalidOperationException("ConnectionString is empty.");
                     }
-                    // functionality
-                    table = null;
-                    using (OdbcCommand cmd = new OdbcCommand(sqlStatement, this.Repository))
+                    else
                     {
-                        using (OdbcDataReader dr = cmd.ExecuteReader())
+                        if (log.IsInfoEnabled)
                         {
-                            table = new DataTable();
-                            // there is at least one row
-                            if (dr.HasRows)
+                            log.Info("sqlStatement=\"" + sqlStatement + "\".");
+                        }
+                        // functionality
+                        table = null;
+                        using (OdbcCommand cmd = new OdbcCommand(sqlStatement, this.Repository))
+                        {
+                            using (OdbcDataReader dr = cmd.ExecuteReader())
                             {
-                                // build columns
-                                for (int fieldCount = 0; fieldCount <= dr.FieldCount - 1; fieldCount++)
+                                table = new DataTable();
+                                // there is at least one row
+                                if (dr.HasRows)
                                 {
-                                    DataColumn column = table.Columns.Add(dr.GetName(fieldCount));
-                                    // Every column is a non-null string: binary data becomes
-                                    // line-wrapped Base64 and dates become short date strings in
-                                    // the current culture.
-                                    column.DataType = typeof(string);
-                                    column.AllowDBNull = false;
-                                }
-                                // build rows
-                                while (dr.Read())
-                                {
-                                    List<string> fields = new List<string>();
+                                    // build columns
                                     for (int fieldCount = 0; fieldCount <= dr.FieldCount - 1; fieldCount++)
                                     {
-                                        string val = null;
-                                        object o = dr.GetValue(fieldCount);
-                                        // A DB null reaches here as DBNull, not null, and its
-                                        // ToString gives an empty string.
-                                        if (o == null)
+                                        DataColumn column = table.Columns.Add(dr.GetName(fieldCount));
+                                        // Every column is a non-null string: binary data becomes
+                                        // line-wrapped Base64 and dates become short date strings in
+                                        // the current culture.
+                                        column.DataType = typeof(string);
+                                        column.AllowDBNull = false;
+                                    }
+                                    // build rows
+                                    while (dr.Read())
+                                    {
+                                        List<string> fields = new List<string>();
+                                        for (int fieldCount = 0; fieldCount <= dr.FieldCount - 1; fieldCount++)
                                         {
-                                            val = "";
-                                        }
-                                        else
-                                        {
-                                            if (o is byte[])
+                                            string val = null;
+                                            object o = dr.GetValue(fieldCount);
+                                            // A DB null reaches here as DBNull, not null, and its
+                                            // ToString gives an empty string.
+                                            if (o == null)
                                             {
-                                                val = Convert.ToBase64String((byte[])o, Base64FormattingOptions.InsertLineBreaks);
+                                                val = "";
                                             }
                                             else
                                             {
-                                                if (o is System.DateTime)
+                                                if (o is byte[])
                                                 {
-                                                    val = ((DateTime)o).ToShortDateString();
+                                                    val = Convert.ToBase64String((byte[])o, Base64FormattingOptions.InsertLineBreaks);
                                                 }
                                                 else
                                                 {
-                                                    val = o.ToString();
+                                                    if (o is System.DateTime)
+                                                    {
+                                                        val = ((DateTime)o).ToShortDateString();
+                                                    }
+                                                    else
+                                                    {
+                                                        val = o.ToString();
+                                                    }
                                                 }
                                             }
+                                            fields.Add(val);
                                         }
-                                        fields.Add(val);
+                                        table.Rows.Add(fields.ToArray());
                                     }
-                                    table.Rows.Add(fields.ToArray());
                                 }
                             }
                         }
                     }
-                    // end of profiling
-                    this.ExecuteSQLStatementStopwatch.Stop();
                 }
+            }
+            finally
+            {
+                // end of profiling
+                this.ExecuteSQLStatementStopwatch.Stop();
             }
         } 
 

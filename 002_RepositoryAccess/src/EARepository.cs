@@ -182,137 +182,140 @@ namespace RepositoryAccess
             {
                 GetItemsStopwatch = new ProfilerStopwatch();
             }
-            // Stop is only reached on the success path, so an exception leaves this stopwatch
-            // running and inflates later figures.
+            // Stopped in the finally below, so a call that throws does not leave it running.
             GetItemsStopwatch.Start();
-
-            log.Info("Entering function");
-
-            if (classType == null) { throw new ArgumentNullException("type"); }
-            if (whereClause == null) { throw new ArgumentNullException("whereClause"); }
-            if (orderByClause == null) { throw new ArgumentNullException("orderByClause"); }
-            if (ConnectionString == "") { throw new InvalidOperationException("ConnectionString is empty."); }
-
-            HashSet<DBTableName> tableNames;
-            // Table names come only from plain column properties; sub-query properties add no
-            // table to the FROM list.
-            IReadOnlyList<PropertyInfo> properties = RepositoryItem.GetDataSourceProperties(classType, out tableNames);
-            if (properties.Count == 0)
+            try
             {
-                throw new ArgumentException("The type \"" + classType.Name + "\" has no processable properties.");
-            }
+                log.Info("Entering function");
 
-            StringBuilder query = new StringBuilder("SELECT ", 1024);
-            // Select columns follow the property order, and that order later maps column i to
-            // property i when filling objects.
-            for (int i = 0; i < properties.Count; i++)
-            {
-                DataSource dataSource = (DataSource)properties[i].GetCustomAttribute(typeof(DataSource));
+                if (classType == null) { throw new ArgumentNullException("type"); }
+                if (whereClause == null) { throw new ArgumentNullException("whereClause"); }
+                if (orderByClause == null) { throw new ArgumentNullException("orderByClause"); }
+                if (ConnectionString == "") { throw new InvalidOperationException("ConnectionString is empty."); }
 
-                if (i > 0) { query.Append(","); }
-
-                if (dataSource.SubQuery == null)
+                HashSet<DBTableName> tableNames;
+                // Table names come only from plain column properties; sub-query properties add no
+                // table to the FROM list.
+                IReadOnlyList<PropertyInfo> properties = RepositoryItem.GetDataSourceProperties(classType, out tableNames);
+                if (properties.Count == 0)
                 {
-                    query.Append(dataSource.TableName.ToString() + "." + DBFunctions.EscapeColumnName(dataSource.TableName, dataSource.ColumnName));
+                    throw new ArgumentException("The type \"" + classType.Name + "\" has no processable properties.");
                 }
-                else
-                {
-                    // A sub-query column is aliased to its ColumnName so the result table still
-                    // has one column per property.
-                    query.Append(dataSource.SubQuery + " AS " + dataSource.ColumnName);
-                }
-            }
-            query.Append(" FROM ");
 
-            int tblCounter = 0;
-            foreach (DBTableName tableName in tableNames)
-            {
-                if (tblCounter > 0) { query.Append(","); }
-                // Each table gets a positional alias, e.g. t_object becomes "t_object t_0" and
-                // t_package "t_package t_1".
-                query.Append(tableName.ToString() + " t_" + tblCounter.ToString());
-                ++tblCounter;
-            }
-            // whereClause and orderByClause are inserted verbatim, so callers must supply the
-            // WHERE and ORDER BY keywords themselves.
-            query.Append(" " + whereClause + " " + orderByClause);
-
-            tblCounter = 0;
-            // Runs after the WHERE and ORDER BY text is appended so that "table." prefixes written
-            // by callers are rewritten to the aliases too. The replace covers the whole query
-            // text, sub-queries included.
-            foreach (DBTableName tableName in tableNames)
-            {
-                query.Replace(tableName.ToString() + ".", "t_" + tblCounter.ToString() + ".");
-                tblCounter++;
-            }
-
-            DataTable table;
-            ExecuteSQLStatement(query.ToString(), out table);
-            // With assertNonEmptyList false, an empty result gives an empty list, not an
-            // exception.
-            if (assertNonEmptyList == true && table.Rows.Count == 0)
-            {
-                throw new Exception("The returned item table for type \"" + classType.Name + "\"" +
-                                    " is empty when it shouldn't.");
-            }
-
-            List<object> result = new List<object>();
-
-            // Place in the result list as many objects as we have rows in the returned data table
-            if (table.Rows.Count > 0)
-            {
-                for (int i = 0; i < table.Rows.Count; i++)
-                {
-                    object[] constructorParams = new object[] { ctorParam };
-                    // ctorParam must be non-null because its runtime type selects the non-public
-                    // one-argument constructor, e.g. EAScenario(EAElement).
-                    Type[] constructorParamTypes = new Type[] { ctorParam.GetType() };
-                    object newItem = classType.GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, constructorParamTypes, null).Invoke(constructorParams);
-                    result.Add(newItem);
-                }
-            }
-
-            // Go through the property/column pairs by rows and fill in the object values for all data source properties
-            if (table.Rows.Count > 0)
-            {
-                // Checked only when rows exist, since an empty table produces no objects to fill.
-                if (table.Columns.Count != properties.Count)
-                {
-                    throw new Exception("Unexpected column count in the returned table. Expected " + "\"" + properties.Count.ToString() + "\"" +
-                                        ", but got " + "\"" + table.Columns.Count.ToString() + "\"" + ".");
-                }
+                StringBuilder query = new StringBuilder("SELECT ", 1024);
+                // Select columns follow the property order, and that order later maps column i to
+                // property i when filling objects.
                 for (int i = 0; i < properties.Count; i++)
                 {
                     DataSource dataSource = (DataSource)properties[i].GetCustomAttribute(typeof(DataSource));
 
-                    for (int j = 0; j < table.Rows.Count; j++)
-                    {
-                        // An empty value in a unique-key column makes the whole call fail, not
-                        // just that row.
-                        if (dataSource.UniqueKey == true && table.Rows[j][i].ToString() == "")
-                        {
-                            throw new ArgumentException("Unique key column for type \"" + classType.Name + "\"" +
-                                                " has an empty value.");
-                        }
+                    if (i > 0) { query.Append(","); }
 
-                        // Every cell goes through ToString, so non-bool properties must be
-                        // strings; DBNull becomes "".
-                        if (properties[i].PropertyType == typeof(bool))
-                        {
-                            properties[i].SetValue(result[j], StringToBool(table.Rows[j][i].ToString()));
-                        }
-                        else
-                        {
-                            properties[i].SetValue(result[j], table.Rows[j][i].ToString());
-                        }   
+                    if (dataSource.SubQuery == null)
+                    {
+                        query.Append(dataSource.TableName.ToString() + "." + DBFunctions.EscapeColumnName(dataSource.TableName, dataSource.ColumnName));
+                    }
+                    else
+                    {
+                        // A sub-query column is aliased to its ColumnName so the result table still
+                        // has one column per property.
+                        query.Append(dataSource.SubQuery + " AS " + dataSource.ColumnName);
                     }
                 }
+                query.Append(" FROM ");
+
+                int tblCounter = 0;
+                foreach (DBTableName tableName in tableNames)
+                {
+                    if (tblCounter > 0) { query.Append(","); }
+                    // Each table gets a positional alias, e.g. t_object becomes "t_object t_0" and
+                    // t_package "t_package t_1".
+                    query.Append(tableName.ToString() + " t_" + tblCounter.ToString());
+                    ++tblCounter;
+                }
+                // whereClause and orderByClause are inserted verbatim, so callers must supply the
+                // WHERE and ORDER BY keywords themselves.
+                query.Append(" " + whereClause + " " + orderByClause);
+
+                tblCounter = 0;
+                // Runs after the WHERE and ORDER BY text is appended so that "table." prefixes written
+                // by callers are rewritten to the aliases too. The replace covers the whole query
+                // text, sub-queries included.
+                foreach (DBTableName tableName in tableNames)
+                {
+                    query.Replace(tableName.ToString() + ".", "t_" + tblCounter.ToString() + ".");
+                    tblCounter++;
+                }
+
+                DataTable table;
+                ExecuteSQLStatement(query.ToString(), out table);
+                // With assertNonEmptyList false, an empty result gives an empty list, not an
+                // exception.
+                if (assertNonEmptyList == true && table.Rows.Count == 0)
+                {
+                    throw new Exception("The returned item table for type \"" + classType.Name + "\"" +
+                                        " is empty when it shouldn't.");
+                }
+
+                List<object> result = new List<object>();
+
+                // Place in the result list as many objects as we have rows in the returned data table
+                if (table.Rows.Count > 0)
+                {
+                    for (int i = 0; i < table.Rows.Count; i++)
+                    {
+                        object[] constructorParams = new object[] { ctorParam };
+                        // ctorParam must be non-null because its runtime type selects the non-public
+                        // one-argument constructor, e.g. EAScenario(EAElement).
+                        Type[] constructorParamTypes = new Type[] { ctorParam.GetType() };
+                        object newItem = classType.GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, constructorParamTypes, null).Invoke(constructorParams);
+                        result.Add(newItem);
+                    }
+                }
+
+                // Go through the property/column pairs by rows and fill in the object values for all data source properties
+                if (table.Rows.Count > 0)
+                {
+                    // Checked only when rows exist, since an empty table produces no objects to fill.
+                    if (table.Columns.Count != properties.Count)
+                    {
+                        throw new Exception("Unexpected column count in the returned table. Expected " + "\"" + properties.Count.ToString() + "\"" +
+                                            ", but got " + "\"" + table.Columns.Count.ToString() + "\"" + ".");
+                    }
+                    for (int i = 0; i < properties.Count; i++)
+                    {
+                        DataSource dataSource = (DataSource)properties[i].GetCustomAttribute(typeof(DataSource));
+
+                        for (int j = 0; j < table.Rows.Count; j++)
+                        {
+                            // An empty value in a unique-key column makes the whole call fail, not
+                            // just that row.
+                            if (dataSource.UniqueKey == true && table.Rows[j][i].ToString() == "")
+                            {
+                                throw new ArgumentException("Unique key column for type \"" + classType.Name + "\"" +
+                                                    " has an empty value.");
+                            }
+
+                            // Every cell goes through ToString, so non-bool properties must be
+                            // strings; DBNull becomes "".
+                            if (properties[i].PropertyType == typeof(bool))
+                            {
+                                properties[i].SetValue(result[j], StringToBool(table.Rows[j][i].ToString()));
+                            }
+                            else
+                            {
+                                properties[i].SetValue(result[j], table.Rows[j][i].ToString());
+                            }   
+                        }
+                    }
+                }
+
+                return result;
             }
-
-            GetItemsStopwatch.Stop();
-
-            return result;
+            finally
+            {
+                GetItemsStopwatch.Stop();
+            }
         }
 
 

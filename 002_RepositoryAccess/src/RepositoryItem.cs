@@ -70,8 +70,8 @@ namespace RepositoryAccess
                 {
                     if (propInfo.Name == "Name")
                     {
-                        // A Name property that returns null throws here.
-                        Name = propInfo.GetValue(this).ToString();
+                        // A Name property that returns null leaves Name null for the fallback below.
+                        Name = propInfo.GetValue(this)?.ToString();
                         break;
                     }
                 }

@@ -73,7 +73,9 @@ INSERT INTO t_connector (connector_id, start_object_id, end_object_id, name, dir
     '1', 'Union=0;Derived=0;AllowDuplicates=0;Owned=0;Navigable=Non-Navigable;', 'Private', 'buyer', 0,
     '0..*', 'Union=1;Derived=1;AllowDuplicates=1;Owned=1;Navigable=Navigable;', '', 'orders', 1),
   (501, 15, 14, 'uses', 'Unspecified', 'UseCase', '', '', '{A0000001-0000-4000-8000-000000000501}',
-    '', '', 'Public', '', 0, '', '', 'Public', '', 0);
+    '', '', 'Public', '', 0, '', '', 'Public', '', 0),
+  (502, 12, 12, 'replaces', 'Source -> Destination', 'Association', '', '', '{A0000001-0000-4000-8000-000000000502}',
+    '0..1', 'Navigable=Non-Navigable;', 'Public', 'replacement', 0, '1', 'Owned=1;Navigable=Navigable;', 'Private', 'original', 1);
 
 INSERT INTO t_connectorconstraint (connectorid, "constraint", constrainttype, notes) VALUES
   (500, 'at most 10 open orders', 'Invariant', '');

@@ -81,6 +81,11 @@ namespace RepositoryAccess.Tests
             EAConnector uses = repository.GetPackageByID(5).Elements[0].Connectors.Single();
             Assert.Equal("", uses.Alias);
             Assert.Equal(new[] { "False", "False", "False", "False", "" }, new[] { uses.ConnectorEnds[0].AllowDuplicates, uses.ConnectorEnds[0].Derived, uses.ConnectorEnds[0].DerivedUnion, uses.ConnectorEnds[0].Owned, uses.ConnectorEnds[0].Navigability });
+
+            // A connector from an element to itself has a source and a target end.
+            EAConnector replaces = repository.GetPackageByID(4).Elements.Single(e => e.Name == "OrderLine").Connectors.Single();
+            Assert.Equal(new[] { "replacement 0..1 Public Non-Navigable False", "original 1 Private Navigable True" },
+                         replaces.ConnectorEnds.Select(e => e.Role + " " + e.Cardinality + " " + e.EndVisibility + " " + e.Navigability + " " + e.Owned));
         }
 
         [Fact]
@@ -109,6 +114,18 @@ namespace RepositoryAccess.Tests
             Assert.Throws<ArgumentException>(() => fake.GetItems(typeof(EAAuditLogRecord), fake, "", ""));
             fake.Result = FakeRepository.Table(2, "L1", "LOG");
             Assert.Throws<Exception>(() => fake.GetItems(typeof(EAAuditLogRecord), fake, "", ""));
+        }
+
+        private class Unnamed : RepositoryItem
+        {
+            internal Unnamed(EARepository repository) : base(repository) { }
+            public string Name => null;
+        }
+
+        [Fact]
+        public void ToStringFallsBackToTheTypeNameWithoutAName()
+        {
+            Assert.Equal(typeof(Unnamed).ToString(), new Unnamed(new FakeRepository(EARepositoryType.SQLSVR)).ToString());
         }
     }
 }
