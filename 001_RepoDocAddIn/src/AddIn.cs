@@ -131,8 +131,9 @@ namespace RepoDocAddIn
                         }
                     }
 
-                    // Reset after the modal dialog closes or fails, so the next click builds a
-                    // fresh form instead of reusing a disposed one.
+                    // Disposed and reset after the modal dialog closes or fails, so the next click
+                    // builds a fresh form.
+                    FMain?.Dispose();
                     FMain = null;
                     break;
 
@@ -141,6 +142,7 @@ namespace RepoDocAddIn
                     {
                         var form = new FormAbout();
                         form.ShowDialog();
+                        form.Dispose();
                     }
                     catch (Exception ex)
                     {
