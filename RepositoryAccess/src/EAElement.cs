@@ -206,137 +206,128 @@ namespace RepositoryAccess
 		/// </summary>
 		private List<EAElement> GetElements()
 		{
-			var List = new List<EAElement>();
-			if ((Repository.DBHashTable.ElementsHavingChildElement.Contains(int.Parse(this.ID))))
+			var list = new List<EAElement>();
+			if (Repository.DBHashTable.ElementsHavingChildElement.Contains(int.Parse(this.ID)))
 			{
 				// Packages are excluded because they are not treated as child elements here. A
 				// null tpos sorts as 32767, after every set position, and name breaks ties.
-				var GetItemsResult = Repository.GetItems(typeof(EAElement), this, "WHERE object_type<>'Package' AND parentid=" + this.ID, "ORDER BY " + Repository.DBFunctions.Coalesce("tpos", 32767) + ",name", true);
-				foreach (var item in GetItemsResult)
+				foreach (EAElement item in Repository.GetItems(typeof(EAElement), this, "WHERE object_type<>'Package' AND parentid=" + this.ID, "ORDER BY " + Repository.DBFunctions.Coalesce("tpos", 32767) + ",name", true))
 				{
-					List.Add((EAElement)item);
+					list.Add(item);
 				}
 			}
-			return (List);
+			return list;
 		}
 
 		private List<EADiagram> GetDiagrams()
 		{
-			var List = new List<EADiagram>();
-			if ((Repository.DBHashTable.ElementsHavingChildDiagram.Contains(int.Parse(this.ID))))
+			var list = new List<EADiagram>();
+			if (Repository.DBHashTable.ElementsHavingChildDiagram.Contains(int.Parse(this.ID)))
 			{
-				var GetItemsResult = Repository.GetItems(typeof(EADiagram), this, "WHERE parentid=" + this.ID, "ORDER BY tpos,name", true);
-				foreach (var item in GetItemsResult)
+				foreach (EADiagram item in Repository.GetItems(typeof(EADiagram), this, "WHERE parentid=" + this.ID, "ORDER BY tpos,name", true))
 				{
-					List.Add((EADiagram)item);
+					list.Add(item);
 				}
 			}
-			return (List);
+			return list;
 		}
 
 		private List<EADiagram> GetPresentationDiagrams()
 		{
-			var List = new List<EADiagram>();
+			var list = new List<EADiagram>();
 			// Only elements that appear on at least one diagram are looked up; the subquery finds
 			// every diagram holding a diagram object for this element.
-			if ((Repository.DBHashTable.ElementsPresentedInDiagram.Contains(int.Parse(this.ID))))
+			if (Repository.DBHashTable.ElementsPresentedInDiagram.Contains(int.Parse(this.ID)))
 			{
-				var GetItemsResult = Repository.GetItems(typeof(EADiagram), this, "WHERE diagram_id IN (SELECT diagram_id FROM " + DBTableName.t_diagramobjects.ToString() + " WHERE object_id=" + this.ID + ")", "ORDER BY tpos,name", true);
-				foreach (var item in GetItemsResult)
+				foreach (EADiagram item in Repository.GetItems(typeof(EADiagram), this, "WHERE diagram_id IN (SELECT diagram_id FROM " + DBTableName.t_diagramobjects.ToString() + " WHERE object_id=" + this.ID + ")", "ORDER BY tpos,name", true))
 				{
-					List.Add((EADiagram)item);
+					list.Add(item);
 				}
 			}
-			return (List);
+			return list;
 		}
 
 		private List<EAAttribute> GetAttributes()
 		{
-			var List = new List<EAAttribute>();
-			if ((Repository.DBHashTable.ElementsHavingAttribute.Contains(int.Parse(this.ID))))
+			var list = new List<EAAttribute>();
+			if (Repository.DBHashTable.ElementsHavingAttribute.Contains(int.Parse(this.ID)))
 			{
-				var GetItemsResult = Repository.GetItems(typeof(EAAttribute), this, "WHERE object_id=" + this.ID, "ORDER BY pos,name", true);
-				foreach (var item in GetItemsResult)
+				foreach (EAAttribute item in Repository.GetItems(typeof(EAAttribute), this, "WHERE object_id=" + this.ID, "ORDER BY pos,name", true))
 				{
-					List.Add((EAAttribute)item);
+					list.Add(item);
 				}
 			}
-			return (List);
+			return list;
 		}
 
 		private List<EAOperation> GetOperations()
 		{
-			var List = new List<EAOperation>();
-			if ((Repository.DBHashTable.ElementsHavingOperation.Contains(int.Parse(this.ID))))
+			var list = new List<EAOperation>();
+			if (Repository.DBHashTable.ElementsHavingOperation.Contains(int.Parse(this.ID)))
 			{
-				var GetItemsResult = Repository.GetItems(typeof(EAOperation), this, "WHERE object_id=" + this.ID, "ORDER BY pos,name", true);
-				foreach (var item in GetItemsResult)
+				foreach (EAOperation item in Repository.GetItems(typeof(EAOperation), this, "WHERE object_id=" + this.ID, "ORDER BY pos,name", true))
 				{
-					List.Add((EAOperation)item);
+					list.Add(item);
 				}
 			}
-			return (List);
+			return list;
 		}
 
 		private List<EAScenario> GetScenarios()
 		{
-			var List = new List<EAScenario>();
-			if ((Repository.DBHashTable.ElementsHavingScenario.Contains(int.Parse(this.ID))))
+			var list = new List<EAScenario>();
+			if (Repository.DBHashTable.ElementsHavingScenario.Contains(int.Parse(this.ID)))
 			{
-				var GetItemsResult = Repository.GetItems(typeof(EAScenario), this, "WHERE object_id=" + this.ID, "ORDER BY evalue", true);
-				foreach (var item in GetItemsResult)
+				foreach (EAScenario item in Repository.GetItems(typeof(EAScenario), this, "WHERE object_id=" + this.ID, "ORDER BY evalue", true))
 				{
-					List.Add((EAScenario)item);
+					list.Add(item);
 				}
 			}
-			return (List);
+			return list;
 		}
 
 		private List<EAConstraint> GetConstraints()
 		{
-            var List = new List<EAConstraint>();
-			if ((Repository.DBHashTable.ElementsHavingConstraint.Contains(int.Parse(this.ID))))
+			var list = new List<EAConstraint>();
+			if (Repository.DBHashTable.ElementsHavingConstraint.Contains(int.Parse(this.ID)))
 			{
 				// Rows are read as EAElementConstraint and wrapped in the shared EAConstraint
 				// type, so callers see one constraint type whatever its source.
-				var GetItemsResult = Repository.GetItems(typeof(EAElementConstraint), this, "WHERE object_id=" + this.ID, "ORDER BY weight," + DBTableName.t_objectconstraint.ToString() + "." + Repository.DBFunctions.EscapeColumnName(DBTableName.t_attributeconstraints, "constraint"), true);
-				foreach (var item in GetItemsResult)
+				foreach (EAElementConstraint item in Repository.GetItems(typeof(EAElementConstraint), this, "WHERE object_id=" + this.ID, "ORDER BY weight," + DBTableName.t_objectconstraint.ToString() + "." + Repository.DBFunctions.EscapeColumnName(DBTableName.t_attributeconstraints, "constraint"), true))
 				{
-					List.Add(new EAConstraint((EAElementConstraint)item));
+					list.Add(new EAConstraint(item));
 				}
 			}
-			return (List);
+			return list;
 		}
 
 		private List<EAConnector> GetConnectors()
 		{
-			var List = new List<EAConnector>();
-			if ((Repository.DBHashTable.ElementsHavingConnector.Contains(int.Parse(this.ID))))
+			var list = new List<EAConnector>();
+			if (Repository.DBHashTable.ElementsHavingConnector.Contains(int.Parse(this.ID)))
 			{
 				// An element matches as either the source or the target, so a connector from the
 				// element to itself is one row, not two.
-				var GetItemsResult = Repository.GetItems(typeof(EAConnector), this, "WHERE start_object_id=" + this.ID + " OR end_object_id=" + this.ID, "ORDER BY name", true);
-				foreach (var item in GetItemsResult)
+				foreach (EAConnector item in Repository.GetItems(typeof(EAConnector), this, "WHERE start_object_id=" + this.ID + " OR end_object_id=" + this.ID, "ORDER BY name", true))
 				{
-					List.Add((EAConnector)item);
+					list.Add(item);
 				}
 			}
-			return (List);
+			return list;
 		}
 
 		private List<EATag> GetTags()
 		{
-			var List = new List<EATag>();
-			if ((Repository.DBHashTable.ElementsHavingTag.Contains(int.Parse(this.ID))))
+			var list = new List<EATag>();
+			if (Repository.DBHashTable.ElementsHavingTag.Contains(int.Parse(this.ID)))
 			{
 				// Tag rows are wrapped in the shared EATag type, ordered by property name.
-				var GetItemsResult = Repository.GetItems(typeof(EAElementTag), this, "WHERE object_id=" + this.ID, "ORDER BY property", true);
-				foreach (var item in GetItemsResult)
+				foreach (EAElementTag item in Repository.GetItems(typeof(EAElementTag), this, "WHERE object_id=" + this.ID, "ORDER BY property", true))
 				{
-					List.Add(new EATag((EAElementTag)item));
+					list.Add(new EATag(item));
 				}
 			}
-			return (List);
+			return list;
 		} 
 
 		#endregion

@@ -140,59 +140,55 @@ namespace RepositoryAccess
 
 		private List<EAParameter> GetParameters()
 		{
-			var List = new List<EAParameter>();
+			var list = new List<EAParameter>();
 			// Like the element helpers, a lookup in the precomputed ID set avoids a query; ID must
 			// parse as an int.
-			if ((Repository.DBHashTable.OperationsHavingParameter.Contains(int.Parse(this.ID))))
+			if (Repository.DBHashTable.OperationsHavingParameter.Contains(int.Parse(this.ID)))
 			{
-				var GetItemsResult = Repository.GetItems(typeof(EAParameter), this, "WHERE operationid=" + this.ID, "ORDER BY pos,name", true);
-				foreach (var item in GetItemsResult)
+				foreach (EAParameter item in Repository.GetItems(typeof(EAParameter), this, "WHERE operationid=" + this.ID, "ORDER BY pos,name", true))
 				{
-					List.Add((EAParameter)item);
+					list.Add(item);
 				}
 			}
-			return (List);
+			return list;
 		}
 
 		private List<EAConstraint> GetConstraints()
 		{
 			// this is to collect Pre and Post conditions
-			var List = new List<EAConstraint>();
+			var list = new List<EAConstraint>();
 			// Preconditions come first, then postconditions, each sorted by its own condition
 			// text; the two sets are never sorted together.
-			if ((Repository.DBHashTable.OperationsHavingPreConstraint.Contains(int.Parse(this.ID))))
+			if (Repository.DBHashTable.OperationsHavingPreConstraint.Contains(int.Parse(this.ID)))
 			{
-				var GetItemsResult = Repository.GetItems(typeof(EAOperationPreConstraint), this, "WHERE operationid=" + this.ID, "ORDER BY precondition", true);
-				foreach (var item in GetItemsResult)
+				foreach (EAOperationPreConstraint item in Repository.GetItems(typeof(EAOperationPreConstraint), this, "WHERE operationid=" + this.ID, "ORDER BY precondition", true))
 				{
-					List.Add(new EAConstraint((EAOperationPreConstraint)item));
+					list.Add(new EAConstraint(item));
 				}
 			}
-			if ((Repository.DBHashTable.OperationsHavingPostConstraint.Contains(int.Parse(this.ID))))
+			if (Repository.DBHashTable.OperationsHavingPostConstraint.Contains(int.Parse(this.ID)))
 			{
-				var GetItemsResult = Repository.GetItems(typeof(EAOperationPostConstraint), this, "WHERE operationid=" + this.ID, "ORDER BY postcondition", true);
-				foreach (var item in GetItemsResult)
+				foreach (EAOperationPostConstraint item in Repository.GetItems(typeof(EAOperationPostConstraint), this, "WHERE operationid=" + this.ID, "ORDER BY postcondition", true))
 				{
-					List.Add(new EAConstraint((EAOperationPostConstraint)item));
+					list.Add(new EAConstraint(item));
 				}
 			}
-			return (List);
+			return list;
 		}
 
 		private List<EATag> GetTags()
 		{
-			var List = new List<EATag>();
-			if ((Repository.DBHashTable.OperationsHavingTag.Contains(int.Parse(this.ID))))
+			var list = new List<EATag>();
+			if (Repository.DBHashTable.OperationsHavingTag.Contains(int.Parse(this.ID)))
 			{
 				// Operation tags are keyed by elementid, which holds the operation ID, and not by
 				// object_id.
-				var GetItemsResult = Repository.GetItems(typeof(EAOperationTag), this, "WHERE elementid=" + this.ID, "ORDER BY property", true);
-				foreach (var item in GetItemsResult)
+				foreach (EAOperationTag item in Repository.GetItems(typeof(EAOperationTag), this, "WHERE elementid=" + this.ID, "ORDER BY property", true))
 				{
-					List.Add(new EATag((EAOperationTag)item));
+					list.Add(new EATag(item));
 				}
 			}
-			return (List);
+			return list;
 		}
 		#endregion
 	}
