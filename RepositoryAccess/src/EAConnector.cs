@@ -146,12 +146,12 @@ namespace RepositoryAccess
       {
         // Constraints are sorted by name; the column name is escaped because "constraint" can be a
         // reserved word in SQL.
-        foreach (object constraint in this.Repository.GetItems(typeof(EAConnectorConstraint), this, 
+        foreach (EAConnectorConstraint constraint in this.Repository.GetItems(typeof(EAConnectorConstraint), this, 
           "WHERE connectorid=" + this.ID, "ORDER BY " + DBTableName.t_connectorconstraint.ToString() + "." +
           this.Repository.DBFunctions.EscapeColumnName(DBTableName.t_connectorconstraint, "constraint"),
           assertNonEmptyList: true))
         {
-          constraints.Add(new EAConstraint((EAConnectorConstraint)constraint));
+          constraints.Add(new EAConstraint(constraint));
         }
       }
       return constraints;
@@ -166,11 +166,11 @@ namespace RepositoryAccess
       {
         // In the tag table the connector's ID is held in the elementid column; results are sorted
         // by property name.
-        foreach (object tag in this.Repository.GetItems(typeof(EAConnectorTag), this,
+        foreach (EAConnectorTag tag in this.Repository.GetItems(typeof(EAConnectorTag), this,
           "WHERE elementid=" + this.ID, "ORDER BY property",
           assertNonEmptyList: true))
         {
-          tags.Add(new EATag((EAConnectorTag)tag));
+          tags.Add(new EATag(tag));
         }
       }
       return tags;

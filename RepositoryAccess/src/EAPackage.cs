@@ -132,7 +132,7 @@ namespace RepositoryAccess
 			List<object> items = repository.GetItems(typeof(EAPackage), repository, where, "", false);
 			// package_id is the key of t_package, so a second row means the data is inconsistent.
 			if (items.Count > 1) { throw new Exception("Unexpected number of packages retrieved. Expected 1 got " + items.Count.ToString() + "."); }
-			else if (items.Count == 1) { package = (EAPackage)(items[0]); } else { package = null; }
+			else if (items.Count == 1) { package = (EAPackage)items[0]; } else { package = null; }
 			return package;
 		}
 
@@ -147,7 +147,7 @@ namespace RepositoryAccess
 			string where = "WHERE ea_guid='" + guid.Replace("'", "''") + "'";
 			List<object> items = repository.GetItems(typeof(EAPackage), repository, where, "", false);
 			if (items.Count > 1) { throw new Exception("Unexpected number of packages retrieved. Expected 1 got " + items.Count.ToString() + "."); }
-			else if (items.Count == 1) { package = (EAPackage)(items[0]); } else { package = null; }
+			else if (items.Count == 1) { package = (EAPackage)items[0]; } else { package = null; }
 			return package;
 		}
 
@@ -174,9 +174,9 @@ namespace RepositoryAccess
 				// joins other tables.
 				string where = "WHERE " + DBTableName.t_package.ToString() + ".parent_id=" + ID;
 				string orderBy = "ORDER BY " + DBTableName.t_package.ToString() + ".tpos," + DBTableName.t_package.ToString() + ".name";
-				foreach (object p in Repository.GetItems(typeof(EAPackage), this, where, orderBy, true))
+				foreach (EAPackage p in Repository.GetItems(typeof(EAPackage), this, where, orderBy, true))
 				{
-					packages.Add((EAPackage)p);
+					packages.Add(p);
 				}
 			}
 			return packages;
@@ -201,18 +201,18 @@ namespace RepositoryAccess
 				// Rows with a null tpos sort as 32767, so they come after the positioned ones and
 				// are then ordered by name.
 				string orderBy = "ORDER BY " + Repository.DBFunctions.Coalesce("tpos", 32767) + ",name";
-				foreach (object o in Repository.GetItems(typeof(EAElement), this, where, orderBy, true))
+				foreach (EAElement element in Repository.GetItems(typeof(EAElement), this, where, orderBy, true))
 				{
-					if ((((EAElement)o).Type == "Package") && (((EAElement)o).PData1 == ID))
+					if (element.Type == "Package" && element.PData1 == ID)
 					{
-						packageElements.Add((EAElement)o);
+						packageElements.Add(element);
 						// A package may have only one package element. A second one means the
 						// repository is inconsistent.
 						if (packageElements.Count > 1) { throw new Exception("Package " + this.GUID + " has more than one package element."); }
 					}
 					else
 					{
-						elements.Add((EAElement)o);
+						elements.Add(element);
 					}
 				}
 			}
@@ -227,9 +227,9 @@ namespace RepositoryAccess
 			// parentid=0 leaves out diagrams owned by elements.
 			if (Repository.DBHashTable.PackagesHavingChildDiagram.Contains(int.Parse(ID)))
 			{
-				foreach (object d in Repository.GetItems(typeof(EADiagram), this, "WHERE package_id="+ID+" AND parentid=0", "ORDER BY tpos,name", true))
+				foreach (EADiagram d in Repository.GetItems(typeof(EADiagram), this, "WHERE package_id="+ID+" AND parentid=0", "ORDER BY tpos,name", true))
 				{
-					diagrams.Add((EADiagram)d);
+					diagrams.Add(d);
 				}
 			}
 			return diagrams;
