@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Text = System.Text.RegularExpressions;
+using System.Text.RegularExpressions;
 
 namespace RepositoryAccess
 {
@@ -85,12 +85,12 @@ namespace RepositoryAccess
 				Dictionary<string, string> customProperties = new Dictionary<string, string>();
 				// Each @PROP…@ENDPROP block gives one pair: group 1 is the text after NAME= and
 				// group 2 the text after VALU=, each up to the next '@'.
-				Text.Regex regex = new Text.Regex("(?:@PROP.+?NAME=([^@]*).+?VALU=([^@]*).+?@ENDPROP)+");
+				Regex regex = new Regex("(?:@PROP.+?NAME=([^@]*).+?VALU=([^@]*).+?@ENDPROP)+");
 				foreach (DataRow row in XRefs.Rows)
 				{
 					if (row["name"].ToString() == "CustomProperties")
 					{
-						foreach (Text.Match match in regex.Matches(row["description"].ToString()))
+						foreach (Match match in regex.Matches(row["description"].ToString()))
 						{
 							// If a name appears more than once, the last value found wins.
 							customProperties[match.Groups[1].Value] = match.Groups[2].Value;
