@@ -1,9 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
-using Text = System.Text.RegularExpressions;
 using System.Xml;
 
 namespace RepositoryAccess
@@ -119,7 +119,7 @@ namespace RepositoryAccess
 			// --
 			byte[] image = new byte[] { };
 			// Each diagram gets its own temp file name based on its GUID.
-			string tmpDiagramImagePath = System.IO.Path.GetTempPath() + @diagram.GUID + ".png";
+			string tmpDiagramImagePath = System.IO.Path.GetTempPath() + diagram.GUID + ".png";
 			// Get the diagram's initial size values.
 			Int32 initCX = Int32.Parse(diagram.CX);
 			Int32 initCY = Int32.Parse(diagram.CY);
@@ -130,7 +130,7 @@ namespace RepositoryAccess
 			Int32 bigCY = Int32.Parse(diagram.MaxBottom) + 25;
 			// EA does not play nice with a smaller scaling factor when the diagram's size is bigger than the given values - like 1700 x 1100 and a factor of 0.7.
 			// So before creating an image set the factor to 1 (= no scaling).
-			string newPDATA = Text.Regex.Replace(diagram.PDATA, @"(PPgs.cx|PPgs.cy|ScalePI)=[0-9]+", delegate (Text.Match m) { return m.Groups[1].Value + "=1"; });
+			string newPDATA = Regex.Replace(diagram.PDATA, @"(PPgs.cx|PPgs.cy|ScalePI)=[0-9]+", delegate (Match m) { return m.Groups[1].Value + "=1"; });
 			// The diagram row is changed in the repository itself, so the inner finally must put
 			// back the original size and pdata even if saving fails.
 			try
@@ -166,11 +166,11 @@ namespace RepositoryAccess
 		/// </summary>
 		private static string FullyEntitizeInnerTexts(string pseudoHTML)
 		{
-			return Text.Regex.Replace
+			return Regex.Replace
 			(
 				pseudoHTML,
 				@"(^|>)([^<>]+)(<|$)",
-				delegate (Text.Match match)
+				delegate (Match match)
 				{
 					// Decode text.
 					// This is needed prevent double-encoding.
@@ -193,17 +193,17 @@ namespace RepositoryAccess
 			// repository.
 			if (input == null) { throw new ArgumentNullException("text"); }
 			if (ConnectionString == "") { throw new InvalidOperationException("ConnectionString is empty."); }
-			StringBuilder newInput = new StringBuilder();
+			StringBuilder result = new StringBuilder();
 			if (input != "")
 			{
 				if (outputFormat == EAFieldFormat.TXT)
 				{
-					newInput.Append(Repository.GetFormatFromField(outputFormat.ToString(), input));
+					result.Append(Repository.GetFormatFromField(outputFormat.ToString(), input));
 				}
 				else
 				{
 					// Format list off EA "standard" HTML.
-					Text.Regex listTags = new Text.Regex(@"<\/?(?:ul|ol|li|dl|dt|dd)>", RegexOptions.IgnoreCase);
+					Regex listTags = new Regex(@"<\/?(?:ul|ol|li|dl|dt|dd)>", RegexOptions.IgnoreCase);
 					// Works line by line so list markup can be handled apart from plain text
 					// lines.
 					using (System.IO.StringReader stringReader = new System.IO.StringReader(input))
@@ -216,7 +216,7 @@ namespace RepositoryAccess
 							// tag.
 							if (listTags.Match(line).Success)
 							{
-								line = new Text.Regex(@"^\s+<").Replace(line, "<");
+								line = new Regex(@"^\s+<").Replace(line, "<");
 								line = FullyEntitizeInnerTexts(line);
 							}
 							else
@@ -227,12 +227,12 @@ namespace RepositoryAccess
 								if (stringReader.Peek() != -1) { line = line + "<br />"; }
 							}
 							if (stringReader.Peek() != -1) { line = line + Environment.NewLine; }
-							newInput.Append(line);
+							result.Append(line);
 						}
 					}
 				}
 			}
-			return newInput.ToString();
+			return result.ToString();
 		}
 
 		public override void ExecuteSQLStatement(string sqlStatement, out DataTable table)
@@ -285,11 +285,11 @@ namespace RepositoryAccess
 					}
 					foreach (XmlNode resultRow in resultRows)
 					{
-						System.Collections.Generic.List<string> dataRow = new System.Collections.Generic.List<string>(); ;
+						List<string> dataRow = new List<string>();
 						foreach (XmlNode resultRowCell in resultRow.ChildNodes)
 						{
-							string cellValue = resultRowCell.InnerText; // Do not call repository.GetFormatFromField() here; it destroys html tags.
-							dataRow.Add(cellValue);
+							// Do not call repository.GetFormatFromField() here; it destroys html tags.
+							dataRow.Add(resultRowCell.InnerText);
 						}
 						table.Rows.Add(dataRow.ToArray());
 					}
