@@ -317,9 +317,9 @@ namespace RepositoryAccess
                                 if (dr.HasRows)
                                 {
                                     // build columns
-                                    for (int fieldCount = 0; fieldCount <= dr.FieldCount - 1; fieldCount++)
+                                    for (int fieldIndex = 0; fieldIndex <= dr.FieldCount - 1; fieldIndex++)
                                     {
-                                        DataColumn column = table.Columns.Add(dr.GetName(fieldCount));
+                                        DataColumn column = table.Columns.Add(dr.GetName(fieldIndex));
                                         // Every column is a non-null string: binary data becomes
                                         // line-wrapped Base64 and dates become short date strings in
                                         // the current culture.
@@ -330,10 +330,10 @@ namespace RepositoryAccess
                                     while (dr.Read())
                                     {
                                         List<string> fields = new List<string>();
-                                        for (int fieldCount = 0; fieldCount <= dr.FieldCount - 1; fieldCount++)
+                                        for (int fieldIndex = 0; fieldIndex <= dr.FieldCount - 1; fieldIndex++)
                                         {
                                             string val = null;
-                                            object o = dr.GetValue(fieldCount);
+                                            object o = dr.GetValue(fieldIndex);
                                             // A DB null reaches here as DBNull, not null, and its
                                             // ToString gives an empty string.
                                             if (o == null)
