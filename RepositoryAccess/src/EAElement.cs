@@ -211,7 +211,7 @@ namespace RepositoryAccess
 			{
 				// Packages are excluded because they are not treated as child elements here. A
 				// null tpos sorts as 32767, after every set position, and name breaks ties.
-				foreach (EAElement item in Repository.GetItems(typeof(EAElement), this, "WHERE object_type<>'Package' AND parentid=" + this.ID, "ORDER BY " + Repository.DBFunctions.Coalesce("tpos", 32767) + ",name", true))
+				foreach (EAElement item in Repository.GetItems(typeof(EAElement), this, "WHERE object_type<>'Package' AND parentid=" + this.ID, "ORDER BY " + Repository.DBFunctions.Coalesce("tpos", short.MaxValue) + ",name", true))
 				{
 					list.Add(item);
 				}

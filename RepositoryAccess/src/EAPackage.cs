@@ -200,7 +200,7 @@ namespace RepositoryAccess
 				string where = "WHERE (object_type<>'Package' AND package_id=" + ID + " AND parentid=0) OR (object_type='Package' AND pdata1='" + ID + "')";
 				// Rows with a null tpos sort as 32767, so they come after the positioned ones and
 				// are then ordered by name.
-				string orderBy = "ORDER BY " + Repository.DBFunctions.Coalesce("tpos", 32767) + ",name";
+				string orderBy = "ORDER BY " + Repository.DBFunctions.Coalesce("tpos", short.MaxValue) + ",name";
 				foreach (EAElement element in Repository.GetItems(typeof(EAElement), this, where, orderBy, true))
 				{
 					if (element.Type == "Package" && element.PData1 == ID)
