@@ -49,25 +49,25 @@ namespace RepositoryAccess
           throw new NotImplementedException("Repository type \"" + RepositoryType + "\" is not implemented.");
       }
       ColumnNames = new Dictionary<DBTableName, List<string>>();
-      DataTable tableTableCoulumns;
-      repository.ExecuteSQLStatement(sql, out tableTableCoulumns);
+      DataTable tableColumns;
+      repository.ExecuteSQLStatement(sql, out tableColumns);
       // An empty result means the schema query saw no columns at all, which makes every later
       // EscapeColumnName call fail, so it is rejected here.
-      if (tableTableCoulumns.Rows.Count == 0)
+      if (tableColumns.Rows.Count == 0)
         throw new Exception("Repository access error. Could not get database schema.");
-      for (int i = 0; i < tableTableCoulumns.Rows.Count; i++)
+      for (int i = 0; i < tableColumns.Rows.Count; i++)
       {
         DBTableName dbTableName;
         // Table names are normalised before matching DBTableName: spaces stripped and lower-cased,
         // so a Firebird name padded to "T_OBJECT   " parses as t_object. Rows whose table has no
         // DBTableName member are skipped.
-        if (Enum.TryParse(tableTableCoulumns.Rows[i][0].ToString().Replace(" ", "").ToLower(), out dbTableName))
+        if (Enum.TryParse(tableColumns.Rows[i][0].ToString().Replace(" ", "").ToLower(), out dbTableName))
         {
           if (!ColumnNames.ContainsKey(dbTableName))
             ColumnNames.Add(dbTableName, new List<string>());
           // Column names keep their database casing; only spaces are stripped, so EscapeColumnName
           // can later emit the exact stored spelling.
-          ColumnNames[dbTableName].Add(tableTableCoulumns.Rows[i][1].ToString().Replace(" ", ""));
+          ColumnNames[dbTableName].Add(tableColumns.Rows[i][1].ToString().Replace(" ", ""));
         }
       }
       if (log.IsInfoEnabled)
@@ -87,13 +87,13 @@ namespace RepositoryAccess
         escapeCharacter = "`";
       // ColumnNames is null for Jet, so this lookup must stay after the Jet early return. A table
       // with no parsed columns throws KeyNotFoundException.
-      List<string> checkIfColumnExistsForTableName = ColumnNames[tableName];
-      for (int i = 0; i < checkIfColumnExistsForTableName.Count; i++)
+      List<string> columns = ColumnNames[tableName];
+      for (int i = 0; i < columns.Count; i++)
       {
         // The match ignores case, but the stored spelling is returned, e.g. "name" becomes "Name"
         // in quotes when the schema spells it "Name".
-        if (string.Equals(checkIfColumnExistsForTableName[i], columnName, StringComparison.OrdinalIgnoreCase))
-          return escapeCharacter + checkIfColumnExistsForTableName[i] + escapeCharacter;
+        if (string.Equals(columns[i], columnName, StringComparison.OrdinalIgnoreCase))
+          return escapeCharacter + columns[i] + escapeCharacter;
       }
       throw new ArgumentException("Could not find \"" + columnName + "\" for table \"" + tableName + "\" in the database schema.");
     }
