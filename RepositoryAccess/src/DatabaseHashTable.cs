@@ -240,7 +240,7 @@ namespace RepositoryAccess
                 ElementsHavingConnector.Add(Int32.Parse(dt.Rows[i][0].ToString()));
             hashSets.Add(ElementsHavingConnector);
 
-            // Create hash table of elements havinging at lester one tagged value.
+            // Create hash table of elements having at least one tagged value.
             ElementsHavingTag = new DBHashSet<int>("ElementsHavingTag");
             repository.ExecuteSQLStatement("SELECT DISTINCT object_id FROM " + DBTableName.t_objectproperties.ToString(),
                 out dt);
