@@ -135,7 +135,7 @@ namespace RepositoryAccess
             {
                 // This field is plain Base64 of UTF-16 text with no compression, unlike
                 // BinContent1.
-                return System.Text.Encoding.Unicode.GetString(System.Convert.FromBase64String(this._BinContent2));
+                return Encoding.Unicode.GetString(Convert.FromBase64String(this._BinContent2));
             } // ...get (BinContent2)
         } // ...BinContent2 (property)
 
