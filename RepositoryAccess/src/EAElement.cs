@@ -161,31 +161,31 @@ namespace RepositoryAccess
 		public string TreePos { get; internal set; }
 
 		[Description("List of child elements of the element.")]
-		public IReadOnlyList<EAElement> Elements { get { if (_Elements == null) { _Elements = new List<EAElement>(GetElements()); } return(_Elements.AsReadOnly()); } }
+		public IReadOnlyList<EAElement> Elements { get { if (_Elements == null) { _Elements = GetElements(); } return _Elements.AsReadOnly(); } }
 
 		[Description("List of child diagrams of the element.")]
-		public IReadOnlyList<EADiagram> Diagrams { get { if (_Diagrams == null) { _Diagrams = new List<EADiagram>(GetDiagrams()); } return(_Diagrams.AsReadOnly()); } }
+		public IReadOnlyList<EADiagram> Diagrams { get { if (_Diagrams == null) { _Diagrams = GetDiagrams(); } return _Diagrams.AsReadOnly(); } }
 
 		[Description("List of presentation diagrams (diagrams displaying the element).")]
-		public IReadOnlyList<EADiagram> PresentationDiagrams { get { if (_PresentationDiagrams == null) { _PresentationDiagrams = new List<EADiagram>(GetPresentationDiagrams()); } return(_PresentationDiagrams.AsReadOnly()); } }
+		public IReadOnlyList<EADiagram> PresentationDiagrams { get { if (_PresentationDiagrams == null) { _PresentationDiagrams = GetPresentationDiagrams(); } return _PresentationDiagrams.AsReadOnly(); } }
 
 		[Description("List of attributes defined for the element.")]
-		public IReadOnlyList<EAAttribute> Attributes { get { if (_Attributes == null) { _Attributes = new List<EAAttribute>(GetAttributes()); } return(_Attributes.AsReadOnly()); } }
+		public IReadOnlyList<EAAttribute> Attributes { get { if (_Attributes == null) { _Attributes = GetAttributes(); } return _Attributes.AsReadOnly(); } }
 
 		[Description("List of operations defined for the element.")]
-		public IReadOnlyList<EAOperation> Operations { get { if (_Operations == null) { _Operations = new List<EAOperation>(GetOperations()); } return(_Operations.AsReadOnly()); } }
+		public IReadOnlyList<EAOperation> Operations { get { if (_Operations == null) { _Operations = GetOperations(); } return _Operations.AsReadOnly(); } }
 
 		[Description("List of scenarios defined for the element.")]
-		public IReadOnlyList<EAScenario> Scenarios { get { if (_Scenarios == null) { _Scenarios = new List<EAScenario>(GetScenarios()); } return(_Scenarios.AsReadOnly()); } }
+		public IReadOnlyList<EAScenario> Scenarios { get { if (_Scenarios == null) { _Scenarios = GetScenarios(); } return _Scenarios.AsReadOnly(); } }
 
 		[Description("List of constraints defined for the element.")]
-		public IReadOnlyList<EAConstraint> Constraints { get { if (_Constraints == null) { _Constraints = new List<EAConstraint>(GetConstraints()); } return(_Constraints.AsReadOnly()); } }
+		public IReadOnlyList<EAConstraint> Constraints { get { if (_Constraints == null) { _Constraints = GetConstraints(); } return _Constraints.AsReadOnly(); } }
 
 		[Description("List of connectors defined for the element.")]
-		public IReadOnlyList<EAConnector> Connectors { get { if (_Connectors == null) { _Connectors = new List<EAConnector>(GetConnectors()); } return(_Connectors.AsReadOnly()); } }
+		public IReadOnlyList<EAConnector> Connectors { get { if (_Connectors == null) { _Connectors = GetConnectors(); } return _Connectors.AsReadOnly(); } }
 
 		[Description("List of tags defined for the element.")]
-		public IReadOnlyList<EATag> Tags { get { if (_Tags == null) { _Tags = new List<EATag>(GetTags()); } return(_Tags.AsReadOnly()); } }
+		public IReadOnlyList<EATag> Tags { get { if (_Tags == null) { _Tags = GetTags(); } return _Tags.AsReadOnly(); } }
 	
 		#endregion
 

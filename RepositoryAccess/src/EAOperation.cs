@@ -120,13 +120,13 @@ namespace RepositoryAccess
 		public string Visibility { get; internal set; }
 
 		[Description("List of parameters defined for the operation.")]
-		public IReadOnlyList<EAParameter> Parameters { get { if (_Parameters == null) { _Parameters = new List<EAParameter>(GetParameters()); } return(_Parameters.AsReadOnly()); } }
+		public IReadOnlyList<EAParameter> Parameters { get { if (_Parameters == null) { _Parameters = GetParameters(); } return _Parameters.AsReadOnly(); } }
 
 		[Description("List of constraints defined for the operation.")]
-		public IReadOnlyList<EAConstraint> Constraints { get { if (_Constraints == null) { _Constraints = new List<EAConstraint>(GetConstraints()); } return(_Constraints.AsReadOnly()); } }
+		public IReadOnlyList<EAConstraint> Constraints { get { if (_Constraints == null) { _Constraints = GetConstraints(); } return _Constraints.AsReadOnly(); } }
 
 		[Description("List of tags defined for the operation.")]
-		public IReadOnlyList<EATag> Tags { get { if (_Tags == null) { _Tags = new List<EATag>(GetTags()); } return(_Tags.AsReadOnly()); } }
+		public IReadOnlyList<EATag> Tags { get { if (_Tags == null) { _Tags = GetTags(); } return _Tags.AsReadOnly(); } }
 	
 		#endregion
 
