@@ -75,24 +75,17 @@ namespace RepositoryAccess
     /// </summary>
     private List<EAAuditLogRecordAffectedColumn> GetAffectedColumns()
     {
-      string colName;
-      string oldValue;
-      string newValue;
-      EAAuditLogRecordAffectedColumn col;
       List<EAAuditLogRecordAffectedColumn> cols = new List<EAAuditLogRecordAffectedColumn>();
       XmlDocument doc = new XmlDocument();
       doc.LoadXml(((EAAuditLogRecord)Parent).BinContent1);
       foreach (XmlNode colNode in doc.SelectNodes("/LogItem/Row[@Number='" + Number + "']/Column"))
       {
-        colName = colNode.Attributes["Name"].Value;
+        EAAuditLogRecordAffectedColumn col = new EAAuditLogRecordAffectedColumn(this);
+        col.Name = colNode.Attributes["Name"].Value;
         // Each Column must have both an Old and a New child carrying a Value attribute, otherwise
         // indexing or attribute access throws.
-        oldValue = colNode.SelectNodes("./Old")[0].Attributes["Value"].Value;
-        newValue = colNode.SelectNodes("./New")[0].Attributes["Value"].Value;
-        col = new EAAuditLogRecordAffectedColumn(this);
-        col.Name = colName;
-        col.OldValue = oldValue;
-        col.NewValue = newValue;
+        col.OldValue = colNode.SelectNodes("./Old")[0].Attributes["Value"].Value;
+        col.NewValue = colNode.SelectNodes("./New")[0].Attributes["Value"].Value;
         cols.Add(col);
       }
       return cols;
