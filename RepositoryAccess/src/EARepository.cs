@@ -169,8 +169,8 @@ namespace RepositoryAccess
         /// <param name="classType">The type of items to return. This type must derive from the 
         /// RepositoryItem class.</param>
         /// <param name="ctorParam">Constructor parameter for the constructor of the instances to be created.</param>
-        /// <param name="WhereClause">The where clause to use in the query.</param>
-        /// <param name="OrderByClause">The order by clause to use in the query.</param>
+        /// <param name="whereClause">The where clause to use in the query.</param>
+        /// <param name="orderByClause">The order by clause to use in the query.</param>
         /// <param name="assertNonEmptyList">If set to true this parameter makes the function throw an exception 
         /// if no items are retrieved. Default value is set to false.</param>
         /// <returns>A List of item instances.</returns>
